@@ -1,0 +1,81 @@
+using System;
+
+/// <summary>
+/// Base page: couples a holder (what is shown) with an effects object (how it moves), and passes
+/// button choices to listeners through EventHandler as an object array whose first element names
+/// the action.
+/// </summary>
+public abstract class CPageInfo {
+    public delegate void PageInfoEventHandler(CPageInfo sender, object[] eventArg);
+
+    public event PageInfoEventHandler EventHandler;
+
+    #region Members
+
+    public readonly CPageInfoHolder _pageInfoHolder;
+    public readonly CPageInfoEffects _pageInfoEffects;
+
+    #endregion
+
+    public CPageInfo(CPageInfoHolder pageInfoHolder, CPageInfoEffects pageInfoEffects) {
+        _pageInfoHolder = pageInfoHolder;
+        _pageInfoEffects = pageInfoEffects;
+    }
+
+    /// <summary>
+    /// Finalizers run on the garbage collector's thread, so this removal of a display node is not
+    /// tied to the page's visible lifetime.
+    /// </summary>
+    ~CPageInfo() {
+        _pageInfoHolder.GetHolder().RemoveFromContainer();
+    }
+
+    #region Container in/out
+
+    public void AddToContainer(FContainer holder) {
+        holder.AddChild(_pageInfoHolder.GetHolder());
+    }
+
+    /// <summary>
+    /// Detaches the holder first and then empties it, so the holder can be reused only after new
+    /// content is added.
+    /// </summary>
+    public void RemoveFromContainer() {
+        _pageInfoHolder.GetHolder().RemoveFromContainer();
+        _pageInfoHolder.GetHolder().RemoveAllChildren();
+    }
+
+    protected void OnEvent(CPageInfo sender, object[] eventArg) {
+        if (EventHandler != null) EventHandler(sender, eventArg);
+    }
+
+    #endregion
+
+    #region Tweens
+
+    public virtual void ClearSlide() {
+    }
+
+    public virtual void SlideIn(System.Action func) {
+        _pageInfoEffects.SlideIn(_pageInfoHolder, func);
+    }
+
+    public virtual void SlideOut(System.Action func) {
+        _pageInfoEffects.SlideOut(_pageInfoHolder, func);
+    }
+
+    public virtual void FadeIn(System.Action func) {
+        _pageInfoEffects.FadeIn(_pageInfoHolder.GetHolder(), func);
+    }
+
+    public virtual void FadeOut(System.Action func) {
+        _pageInfoEffects.FadeOut(_pageInfoHolder.GetHolder(), func);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Generic slide setter; the trophy and tutorial pages seal it as an empty method.
+    /// </summary>
+    public abstract void SetSlide(params object[][] a);
+}
