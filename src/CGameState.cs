@@ -789,6 +789,13 @@ public class CGameState
         }
     }
     
+    /// <summary>
+    /// Markets the game is sold in
+    /// </summary>
+    public enum MarketTypes
+    {
+    }
+
     private bool _gameBought = false;
     public bool GameBought
     {

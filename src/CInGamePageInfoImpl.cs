@@ -30,6 +30,9 @@ public class CInGamePageInfoImpl : CInGamePageInfoK {
   ~CInGamePageInfoImpl() {
   }
 
+  public sealed override void SetSlide(params object[][] a) {
+  }
+
   /// <summary>
   /// Set methods only add children and never clear, so call this before building another page or
   /// the old widgets stay underneath.

@@ -69,6 +69,7 @@ public class CMain : MonoBehaviour
 		Futile.atlasManager.LoadImage("Images/imgChalkLine");
 		Futile.atlasManager.LoadImage("Images/imgChalkLinePoint");
 		Futile.atlasManager.LoadImage("Images/imgPortalFull");
+		Futile.atlasManager.LoadImage("Images/imgScreenDump");
 		Futile.atlasManager.LoadFont("CourierNew", "CourierNew_0", "Atlases/CourierNew", 0.0f, 0.0f);
 		Futile.atlasManager.LoadFont("DKCrayonCrumble", "DKCrayonCrumble_0", "Atlases/DKCrayonCrumble", 0.0f, 0.0f);
 

@@ -56,19 +56,19 @@ public abstract class CPageInfo {
     public virtual void ClearSlide() {
     }
 
-    public virtual void SlideIn(System.Action func) {
+    public virtual void SlideIn(System.Action func = null) {
         _pageInfoEffects.SlideIn(_pageInfoHolder, func);
     }
 
-    public virtual void SlideOut(System.Action func) {
+    public virtual void SlideOut(System.Action func = null) {
         _pageInfoEffects.SlideOut(_pageInfoHolder, func);
     }
 
-    public virtual void FadeIn(System.Action func) {
+    public virtual void FadeIn(System.Action func = null) {
         _pageInfoEffects.FadeIn(_pageInfoHolder.GetHolder(), func);
     }
 
-    public virtual void FadeOut(System.Action func) {
+    public virtual void FadeOut(System.Action func = null) {
         _pageInfoEffects.FadeOut(_pageInfoHolder.GetHolder(), func);
     }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Button variant that declines touches: its touch-began handler returns false.
 /// </summary>
-public class CTouchlessButton : FButton
+public class CTouchlessButton : FButton, FSingleTouchableInterface
 {
     public CTouchlessButton(string upElementName, string downElementName, string soundName) : base(upElementName, downElementName, soundName)
     {

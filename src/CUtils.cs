@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 
-public class CUtils
+public static class CUtils
 {
-    public static String FloatToTimeStr(Single value)
+    public static String FloatToTimeStr(this Single value)
     {
         // Example: 3725.5 gives 1h 2m 5.5s. Hours appear only when there is at least one.
         Single seconds = value - ((Int32)(value / 60) * 60);
