@@ -48,6 +48,7 @@ public class CAdManager : CGameObserver
 
 	private void ShowFullscreenAd()
 	{
+		RevMob.ShowFullscreen();
 	}
 
 	#endregion

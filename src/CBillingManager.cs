@@ -30,6 +30,15 @@ public class CBillingManager : CGameObserver
 
 		if(gameEvent.EventType == GameEventType.BillingBuy)
 		{
+			if(BillingStore.Buy(gameEvent.Name))
+			{
+				CMain.instance.GameState.GameBought = true;
+				CMain.instance.GameManager.NotifyObservers(new CGameEvent(GameEventType.BillingConsumed, gameEvent.Name));
+			}
+			else
+			{
+				CMain.instance.GameManager.NotifyObservers(new CGameEvent(GameEventType.BillingCancelled, gameEvent.Name));
+			}
 		}
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CKeyboard
 {   
-    private string _text;
+    private TouchScreenKeyboard _keyboard;
  
    /// <summary>
    /// Initializes a new instance of the <see cref="CKeyboard"/> class.
@@ -31,7 +31,7 @@ public class CKeyboard
    /// </param>
     public CKeyboard(string text, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
     {
-        _text = text;
+        _keyboard = TouchScreenKeyboard.Open(text, TouchScreenKeyboardType.Default, autocorrection, multiline, secure, alert, textPlaceholder);
     }
     
     /// <summary>
@@ -44,7 +44,7 @@ public class CKeyboard
     {
     	get
     	{
-    	   return false;
+    	   return TouchScreenKeyboard.visible;
     	}
     }
     
@@ -55,11 +55,11 @@ public class CKeyboard
     {
         get
         {
-            return false;
+            return _keyboard.active;
         }
         set
         {
-        	
+        	_keyboard.active = value;
         }
     }
     
@@ -70,11 +70,11 @@ public class CKeyboard
     {
         get
         {
-            return _text;
+            return _keyboard.text;
         }
         set
         {
-            
+            _keyboard.text = value;
         }
     }
     
@@ -88,7 +88,7 @@ public class CKeyboard
     {
         get
         {   
-            return true;
+            return _keyboard.done;
         }
     }
     

@@ -280,7 +280,24 @@ public class CLevel : FContainer, FSingleTouchableInterface
     /// </summary>
     public void SaveLevel()
     {
+        System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < GetChildCount(); i++)
+        {
+            lines.Add("Shape=" + ((CBar)GetChildAt(i)).SaveBar());
+        }
+        if (_mark != null)
+        {
+            lines.Add("Mark=0," + _mark.x.ToString("0.0") + "," + _mark.y.ToString("0.0"));
+        }
+        for (int i = 0; _portals != null && i < _portals.GetChildCount(); i++)
+        {
+            lines.Add("Portal=0," + _portals.GetChildAt(i).x.ToString("0.0") + "," + _portals.GetChildAt(i).y.ToString("0.0"));
+        }
 
+        string levelFilename = "Levels/World" + CMain.instance.GameState.World + "/level" + CMain.instance.GameState.World + "-" + CMain.instance.GameState.Level + ".txt";
+        string path = System.IO.Path.Combine(Application.persistentDataPath, levelFilename);
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+        System.IO.File.WriteAllLines(path, lines);
     }
 
     /// <summary>

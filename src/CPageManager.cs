@@ -91,6 +91,10 @@ public class CPageManager
         {
             newPage = new CLineTestPage();
         }
+        else if (pageType == CPageType.TimeTrialPage)
+        {
+            newPage = new CTimeTrialPage();
+        }
 
         return newPage;
     }
