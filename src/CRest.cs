@@ -16,7 +16,7 @@ using UnityEngine;
 /// </summary>
 public class CRest : MonoBehaviour
 {
-	public string ServerAddress = "http://127.0.0.1:8765/";
+	public string ServerAddress = "http://localhost:8765/";
 
 	private static readonly HttpClient _client = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
 
