@@ -154,7 +154,7 @@ public class CPathSprite2 : FSprite
 				{
 					// Resuming mid-strip takes the start corners from the already-built previous
 					// quad so the joint stays seamless.
-					if (j > 1)
+					if (j > 1 && i == segmentMin)
 					{
 						direction = _pathPoints[j] - _pathPoints[j - 2];
 						direction.Normalize();
@@ -291,7 +291,7 @@ public class CPathSprite2 : FSprite
 				for (int i = 0; i < _localVertices.Length ; i++)
 				{
 					// reset the vertices
-					vertices[_firstFacetIndex + i] = Vector3.zero;
+					vertices[_firstFacetIndex * 4 + i] = Vector3.zero;
 				}
 				justCreated = false;
 			}

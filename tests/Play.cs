@@ -90,6 +90,40 @@ public static class Play
 		if (Shows("buttonTutorialPlay_normal")) Tap("buttonTutorialPlay_normal");
 	}
 
+	/// <summary>A line that solves world-1 level 1 to 15: straight across up to level 8, then around the wall in the middle.</summary>
+	public static float[] WorldOneLine(int level)
+	{
+		return level <= 8 ? new float[] { 30, 240, 770, 240 } : new float[] { 30, 150, 330, 150, 330, 330, 770, 330 };
+	}
+
+	/// <summary>From the main menu, plays a world-1 time trial through touches to its end panel.</summary>
+	public static void TimeTrial()
+	{
+		Tap("buttonTimeTrials_normal");
+		if (Shows("buttonGO_normal")) Tap("imgInfoPageNext");
+		Tap("buttonWorld1_normal");
+		Tap("imgInfoPageNext");
+		for (int level = 1; level <= 15; level++) Draw(WorldOneLine(level));
+	}
+
+	/// <summary>Opens the last level of a world-1 time trial, as a run reaches it, and solves it.</summary>
+	public static void FinishTimeTrial()
+	{
+		State.TimeTrial = true;
+		State.World = 1;
+		State.Level = 15;
+		State.TimeTrialFirstLevel = false;
+		CMain.instance.GoToPage(CPageType.InGamePage);
+		Host.Wait(1.5f);
+		Draw(WorldOneLine(15));
+	}
+
+	/// <summary>Taps continue past every trophy the end panel shows.</summary>
+	public static void PassTrophies()
+	{
+		while (Shows("Congratulations\nYou earned a trophy")) Tap("imgInfoPageNext");
+	}
+
 	private static void Collect(FNode node, List<FNode> nodes)
 	{
 		if (!node.isVisible) return;
