@@ -79,7 +79,7 @@ public static class Play
 		Host.Wait(1f);
 	}
 
-	/// <summary>Opens a level from the level select, as the player does, with its tutorial passed.</summary>
+	/// <summary>Opens a level from the level select, as the player does, passing the slides of a world's first level.</summary>
 	public static void OpenLevel(int world, int level)
 	{
 		State.TutorialDone = true;
@@ -87,6 +87,7 @@ public static class Play
 		CMain.instance.GoToPage(CPageType.LevelSelectPage);
 		Host.Wait(1.5f);
 		Tap("imgLevelSelectLevel" + level);
+		while (Shows("imgInfoPageNext") && !Shows("buttonTutorialPlay_normal")) Tap("imgInfoPageNext");
 		if (Shows("buttonTutorialPlay_normal")) Tap("buttonTutorialPlay_normal");
 	}
 
