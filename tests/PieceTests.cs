@@ -121,6 +121,14 @@ public class PieceTests
 		Assert.Equal(Math.Abs(Area(polygon)), covered, 3);
 	}
 
+	[Theory]
+	[InlineData(3725.5f, "1h 2m 5.5s")]
+	[InlineData(59.94f, "0m 59.9s")]
+	public void TimeStringShowsHoursOnlyWhenThereIsOne(float seconds, string shown)
+	{
+		Assert.Equal(shown, seconds.FloatToTimeStr());
+	}
+
 	/// <summary>The page whose dot is full, counting from 1 over the dots drawn.</summary>
 	private static int FullDot(int pages)
 	{
