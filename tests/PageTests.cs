@@ -26,7 +26,7 @@ public class PageTests
 		Assert.Equal(2, honours.Count);
 		Assert.NotEqual(Color.white, honours[0].color);
 		Assert.Equal(Color.white, honours[1].color);
-		Assert.Equal(3, FullDot());
+		Assert.Equal(3, Play.FullDot(8));
 	}
 
 	[Fact]
@@ -38,9 +38,9 @@ public class PageTests
 
 		// 0.3 of a world back stays, 0.7 goes.
 		SlowDrag(300f, 420f);
-		Assert.Equal(3, FullDot());
+		Assert.Equal(3, Play.FullDot(8));
 		SlowDrag(300f, 580f);
-		Assert.Equal(2, FullDot());
+		Assert.Equal(2, Play.FullDot(8));
 	}
 
 	[Fact]
@@ -257,19 +257,6 @@ public class PageTests
 		Input.SetTouch(new Vector2(toX, 420f), false);
 		Host.Frames(1);
 		Host.Wait(1.5f);
-	}
-
-	/// <summary>The world whose dot is full.</summary>
-	private static int FullDot()
-	{
-		List<string> dots = new List<string>();
-		foreach (FNode node in Play.Nodes())
-		{
-			string name = Play.Name(node);
-			if (name == "imgWorldSelectDotFull" || name == "imgWorldSelectEmptyDot") dots.Add(name);
-		}
-		Assert.Equal(8, dots.Count);
-		return dots.IndexOf("imgWorldSelectDotFull") + 1;
 	}
 
 	private static List<FSprite> Named(string name)

@@ -25,16 +25,16 @@ public class PieceTests
 		}
 		Futile.stage.AddChild(holder);
 		Host.Frames(2);
-		Assert.Equal(1, FullDot(3));
+		Assert.Equal(1, Play.FullDot(3));
 		Assert.False(Play.Shows("buttonWorld3_normal"));
 
 		Play.Tap("buttonWorldSelectNext_normal");
-		Assert.Equal(2, FullDot(3));
+		Assert.Equal(2, Play.FullDot(3));
 		Assert.Equal(400.0, CentreX("buttonWorld2_normal"), 2.0);
 
 		Host.Drag(new Vector2(500f, 420f), new Vector2(440f, 420f));
 		Host.Wait(1.5f);
-		Assert.Equal(3, FullDot(3));
+		Assert.Equal(3, Play.FullDot(3));
 		Assert.Equal(400.0, CentreX("buttonWorld3_normal"), 2.0);
 		Assert.True(Play.Shows("buttonWorldSelectNext_over"), "the right arrow is off on the last page");
 
@@ -127,19 +127,6 @@ public class PieceTests
 	public void TimeStringShowsHoursOnlyWhenThereIsOne(float seconds, string shown)
 	{
 		Assert.Equal(shown, seconds.FloatToTimeStr());
-	}
-
-	/// <summary>The page whose dot is full, counting from 1 over the dots drawn.</summary>
-	private static int FullDot(int pages)
-	{
-		List<string> dots = new List<string>();
-		foreach (FNode node in Play.Nodes())
-		{
-			string name = Play.Name(node);
-			if (name == "imgWorldSelectDotFull" || name == "imgWorldSelectEmptyDot") dots.Add(name);
-		}
-		Assert.Equal(pages, dots.Count);
-		return dots.IndexOf("imgWorldSelectDotFull") + 1;
 	}
 
 	private static float CentreX(string name)

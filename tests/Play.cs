@@ -125,6 +125,19 @@ public static class Play
 		while (Shows("Congratulations\nYou earned a trophy")) Tap("imgInfoPageNext");
 	}
 
+	/// <summary>The page whose dot is full, counting from 1 over the dots drawn.</summary>
+	public static int FullDot(int pages)
+	{
+		List<string> dots = new List<string>();
+		foreach (FNode node in Play.Nodes())
+		{
+			string name = Play.Name(node);
+			if (name == "imgWorldSelectDotFull" || name == "imgWorldSelectEmptyDot") dots.Add(name);
+		}
+		Assert.Equal(pages, dots.Count);
+		return dots.IndexOf("imgWorldSelectDotFull") + 1;
+	}
+
 	private static void Collect(FNode node, List<FNode> nodes)
 	{
 		if (!node.isVisible) return;
