@@ -384,7 +384,7 @@ public class CPathSprite3 : FSprite {
         if (_pathSegments.Count == 0)
             return _pathPoints.Count;
         else
-            return _pathSegments[_pathSegments.Count - 1] - _pathPoints.Count - 1;
+            return _pathPoints.Count - _pathSegments[_pathSegments.Count - 1];
     }
 
     //				P2

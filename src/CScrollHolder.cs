@@ -29,11 +29,11 @@ public class CScrollHolder : FContainer, FSingleTouchableInterface
         {
             if (value != _itemsSpace)
             {
-                _itemsSpace = value;
-
-                // Every item already added is moved along by MaxProgress * ItemsSpace.
+                // Every item already added is moved to its own page at the new spacing.
                 for (Int32 i = 0; i < MaxProgress; i++)
-                    _holderItems.GetChildAt(i).x += MaxProgress * _itemsSpace;
+                    _holderItems.GetChildAt(i).x += i * (value - _itemsSpace);
+
+                _itemsSpace = value;
             }
         }
     }
@@ -454,9 +454,9 @@ public class CScrollHolder : FContainer, FSingleTouchableInterface
 
             MaxProgress--;
 
-            // Remaining items are moved by the new count times ItemsSpace.
-            for (Int32 i = 0; i < MaxProgress; i++)
-                _holderItems.GetChildAt(i).x += MaxProgress * _itemsSpace;
+            // The items after the removed one move one page left.
+            for (Int32 i = index; i < MaxProgress; i++)
+                _holderItems.GetChildAt(i).x -= _itemsSpace;
         }
     }
 }

@@ -10,7 +10,7 @@ public class PieceTests
 	private const float PathY = 333.3f;
 
 	[Fact]
-	public void ScrollHolderTurnsPagesByArrowsAndFlickWithItsDotsAndPassesATapToTheItemShown()
+	public void ScrollHolderTurnsPagesByArrowsAndFlickWithItsDotsPassesATapToTheItemShownAndKeepsItemsOnTheirPages()
 	{
 		Play.Start();
 		CScrollHolder holder = new CScrollHolder();
@@ -23,6 +23,8 @@ public class PieceTests
 			item.SignalRelease += b => released = page;
 			holder.AddItem(item);
 		}
+		// Set after the items are added: each moves to its own page.
+		holder.ItemsSpace = 300f;
 		Futile.stage.AddChild(holder);
 		Host.Frames(2);
 		Assert.Equal(1, Play.FullDot(3));
@@ -40,6 +42,27 @@ public class PieceTests
 
 		Host.Tap(400f, 260f);
 		Assert.Equal(3, released);
+
+		Play.Tap("buttonWorldSelectPrevious_normal");
+		holder.RemoveItem(1);
+		Host.Frames(1);
+		Assert.Equal(400.0, CentreX("buttonWorld3_normal"), 2.0);
+	}
+
+	[Fact]
+	public void PathSprite3RemovesTheLastStrokeBackToTheEndOfTheOneBefore()
+	{
+		Play.Start();
+		CPathSprite3 path = new CPathSprite3("Images/imgChalkLine");
+		Futile.stage.AddChild(path);
+		for (float x = 100f; x < 190f; x += 10f) path.AddPoint(new Vector2(x, PathY));
+		path.AddSegmentEnd(new Vector2(300f, PathY));
+		for (float x = 310f; x < 350f; x += 10f) path.AddPoint(new Vector2(x, PathY));
+
+		path.RemovePointSegmentLast();
+
+		Assert.Equal(9, path.GetPointCount());
+		Assert.Equal(new Vector2(180f, PathY), path.GetLastPoint());
 	}
 
 	[Fact]

@@ -40,6 +40,18 @@ public static class Host
 		Frames((int)Math.Ceiling(seconds / Time.deltaTime));
 	}
 
+	/// <summary>Runs the frames of that many seconds at a device's pace, so real time passes as well (the start's wait).</summary>
+	public static void WaitRealTime(float seconds)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 1; i <= (int)Math.Ceiling(seconds / Time.deltaTime) && !Quitted; i++)
+		{
+			Frames(1);
+			int ahead = (int)(i * Time.deltaTime * 1000f - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+		}
+	}
+
 	public static void Tap(float x, float y)
 	{
 		Input.SetTouch(new Vector2(x, y), true);
@@ -108,7 +120,7 @@ public static class Host
 		switch (words[0])
 		{
 			case "frames": Frames((int)numbers[0]); break;
-			case "wait": Wait(numbers[0]); break;
+			case "wait": WaitRealTime(numbers[0]); break;
 			case "tap": Tap(numbers[0], numbers[1]); break;
 			case "drag":
 				List<Vector2> points = new List<Vector2>();
