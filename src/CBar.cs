@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -774,7 +775,7 @@ public class CBar : FContainer
 			{
 				return null;
 			}
-			pos1.x = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)));
+			pos1.x = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)), CultureInfo.InvariantCulture);
 
 			// Pos 1, y
 			from = i;
@@ -784,7 +785,7 @@ public class CBar : FContainer
 				return null;
 			}
 			// offsetY shifts only y; x is used as read.
-			pos1.y = Convert.ToSingle(line.Substring(from + 1, i - (from + 1))) + offsetY;
+			pos1.y = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)), CultureInfo.InvariantCulture) + offsetY;
 
 			// Pos 2, x
 			from = i;
@@ -793,7 +794,7 @@ public class CBar : FContainer
 			{
 				return null;
 			}
-			pos2.x = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)));
+			pos2.x = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)), CultureInfo.InvariantCulture);
 
 			// Pos 2, y
 			from = i;
@@ -802,7 +803,7 @@ public class CBar : FContainer
 			{
 				return null;
 			}
-			pos2.y = Convert.ToSingle(line.Substring(from + 1, i - (from + 1))) + offsetY;
+			pos2.y = Convert.ToSingle(line.Substring(from + 1, i - (from + 1)), CultureInfo.InvariantCulture) + offsetY;
 
 			// Bar Width
 			from = i;
@@ -864,8 +865,8 @@ public class CBar : FContainer
 		float yscr = (Screen.height - 480) * 0.5f;
 
 		return barType.ToString() + ", "
-			+ (this._barFrom.x - xscr).ToString("0.0") + ", " + (this._barFrom.y - yscr).ToString("0.0") + ", "
-			+ (this._barTo.x - xscr).ToString("0.0") + ", " + (this._barTo.y - yscr).ToString("0.0") + ", "
+			+ (this._barFrom.x - xscr).ToString("0.0", CultureInfo.InvariantCulture) + ", " + (this._barFrom.y - yscr).ToString("0.0", CultureInfo.InvariantCulture) + ", "
+			+ (this._barTo.x - xscr).ToString("0.0", CultureInfo.InvariantCulture) + ", " + (this._barTo.y - yscr).ToString("0.0", CultureInfo.InvariantCulture) + ", "
 			+ 10 + ", "
 			+ (this.TwinEnabled ? "1" : "0");
 	}

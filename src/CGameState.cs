@@ -771,6 +771,7 @@ public class CGameState
         {
             _prizeDates[prize-1] = DateTime.MinValue;
         }
+        _dirty = true;
     }
     
     /// <summary>
@@ -787,6 +788,7 @@ public class CGameState
                 _timeTrialHighScores[world, pos].Playername = string.Empty;
             }
         }
+        _dirty = true;
     }
     
     /// <summary>

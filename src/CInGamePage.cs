@@ -918,7 +918,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
         {
             _holderOptionButtons.RemoveFromContainer();
 
-            _level.EnableEdit(true);
+            _level.EnableEdit(false);
             _pointPath.Enabled = true;
         }
         else
@@ -926,7 +926,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
             _holderEditButtons.RemoveFromContainer();
             _holderGame.AddChild(_holderOptionButtons);
 
-            _level.EnableEdit(true);
+            _level.EnableEdit(false);
             _pointPath.Enabled = false;
         }
     }

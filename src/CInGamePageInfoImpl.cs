@@ -195,7 +195,7 @@ public class CInGamePageInfoImpl : CInGamePageInfoK {
     trophy.x = 0 + lpx;
     trophy.anchorY = 1f;
     trophy.scale = 1.1f;
-    trophy.color = Color.black;
+    trophy.color = Color.grey;
     holder.AddChild(trophy);
 
     trophy = new FLabel("DKCrayonCrumble", worldname + " completed!");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class CLevel : FContainer, FSingleTouchableInterface
@@ -227,8 +228,8 @@ public class CLevel : FContainer, FSingleTouchableInterface
                     try
                     {
                         string[] shArray = l.Split(new char[] { ',' });
-                        position.x = Convert.ToSingle(shArray[1]);
-                        position.y = Convert.ToSingle(shArray[2]) + offset;
+                        position.x = Convert.ToSingle(shArray[1], CultureInfo.InvariantCulture);
+                        position.y = Convert.ToSingle(shArray[2], CultureInfo.InvariantCulture) + offset;
                     }
                     catch (Exception e)
                     {
@@ -247,8 +248,8 @@ public class CLevel : FContainer, FSingleTouchableInterface
                     try
                     {
                         string[] shArray = l.Split(new char[] { ',' });
-                        position.x = Convert.ToSingle(shArray[1]);
-                        position.y = Convert.ToSingle(shArray[2]) + offset;
+                        position.x = Convert.ToSingle(shArray[1], CultureInfo.InvariantCulture);
+                        position.y = Convert.ToSingle(shArray[2], CultureInfo.InvariantCulture) + offset;
                     }
                     catch (Exception e)
                     {
@@ -287,11 +288,11 @@ public class CLevel : FContainer, FSingleTouchableInterface
         }
         if (_mark != null)
         {
-            lines.Add("Mark=0," + _mark.x.ToString("0.0") + "," + _mark.y.ToString("0.0"));
+            lines.Add("Mark=0," + _mark.x.ToString("0.0", CultureInfo.InvariantCulture) + "," + _mark.y.ToString("0.0", CultureInfo.InvariantCulture));
         }
         for (int i = 0; _portals != null && i < _portals.GetChildCount(); i++)
         {
-            lines.Add("Portal=0," + _portals.GetChildAt(i).x.ToString("0.0") + "," + _portals.GetChildAt(i).y.ToString("0.0"));
+            lines.Add("Portal=0," + _portals.GetChildAt(i).x.ToString("0.0", CultureInfo.InvariantCulture) + "," + _portals.GetChildAt(i).y.ToString("0.0", CultureInfo.InvariantCulture));
         }
 
         string levelFilename = "Levels/World" + CMain.instance.GameState.World + "/level" + CMain.instance.GameState.World + "-" + CMain.instance.GameState.Level + ".txt";

@@ -92,6 +92,7 @@ public class CMain : MonoBehaviour
 
 		// Setup observers
 		GameManager.RegisterObservable(new CBillingManager());
+		GameManager.NotifyObservers(new CGameEvent(GameEventType.AppOnStart, "OnStart"));
 
 		//----
 		// Mute audio before play any music

@@ -23,11 +23,17 @@ public abstract class CPageInfo {
     }
 
     /// <summary>
-    /// Finalizers run on the garbage collector's thread, so this removal of a display node is not
-    /// tied to the page's visible lifetime.
+    /// Finalizers run on the garbage collector's thread, so the removal of the display node is
+    /// handed to the next update on the main thread.
     /// </summary>
     ~CPageInfo() {
-        _pageInfoHolder.GetHolder().RemoveFromContainer();
+        FContainer holder = _pageInfoHolder.GetHolder();
+        Futile.FutileUpdateDelegate remove = null;
+        remove = delegate() {
+            Futile.instance.SignalUpdate -= remove;
+            holder.RemoveFromContainer();
+        };
+        Futile.instance.SignalUpdate += remove;
     }
 
     #region Container in/out

@@ -170,6 +170,10 @@ public class CPageManager
 
         if (_currentPage == null)
         {
+            if (finish != null)
+            {
+                finish();
+            }
             return;
         }
 

@@ -281,6 +281,8 @@ public class CPathSprite : FSprite
     public void AddPointAtIndex(Vector2 point, int index)
     {
         _pathPoints.Insert(index, point);
+        for (int i = 0; i < _pathSegments.Count; i++)
+            if (_pathSegments[i] >= index) _pathSegments[i]++;
         SetupSlices();
     }
 
@@ -338,6 +340,7 @@ public class CPathSprite : FSprite
         if (_pathPoints.Count > 0)
         {
             _pathPoints.RemoveAt(_pathPoints.Count - 1);
+            if (GetSegmentEnd(1)) _pathSegments.RemoveAt(_pathSegments.Count - 1);
             SetupSlices();
         }
     }

@@ -358,6 +358,11 @@ public class CPathSprite2 : FSprite
     public void AddPointAtIndex(Vector2 point, int index)
     {
         _pathPoints.Insert(index, point);
+        for (int i = 0; i < _pathSegments.Count; i++)
+            if (_pathSegments[i] >= index) _pathSegments[i]++;
+        // Quads from two before the new point on are rebuilt and uploaded again.
+        minPoint = Mathf.Min(minPoint, index);
+        minVertex = Mathf.Min(minVertex, index - 1);
         SetupSlices();
     }
 
@@ -413,6 +418,7 @@ public class CPathSprite2 : FSprite
 		if (_pathPoints.Count > 0)
 		{
 			_pathPoints.RemoveAt(_pathPoints.Count - 1);
+			if (GetSegmentEnd(1)) _pathSegments.RemoveAt(_pathSegments.Count - 1);
 
 
 			// set the last vertices to zero

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Textured strip drawn as one quad per path step. _pathPoints holds every point; _pathSegments
-/// holds the indices where a new segment starts, and no quad is emitted across that break, so quad
-/// index is point index minus the number of breaks before it.
+/// holds the index of each segment's last point, and no quad is emitted from it to the next point,
+/// so quad index is point index minus the number of breaks before it.
 /// </summary>
 public class CPathSprite3 : FSprite {
     public CPathSprite3(string imageName) {
@@ -100,10 +100,10 @@ public class CPathSprite3 : FSprite {
         // drawn; for that pass endpoint is the point count.
         for (int l = startLine; l <= this._pathSegments.Count; ++l) {
             // get the start and end ranges  
-            if (l == 0 || l == this._pathSegments.Count)
+            if (l == this._pathSegments.Count)
                 endpoint = _pathPoints.Count;
             else
-                endpoint = this._pathSegments[startLine] + 1;
+                endpoint = this._pathSegments[l] + 1;
 
             // Each p makes the quad from point p to p+1, so a range of n points yields n-1 quads.
             for (int p = startpoint; p < endpoint - 1; ++p) {
@@ -328,8 +328,7 @@ public class CPathSprite3 : FSprite {
     }
 
     /// <summary>
-    /// Records the break at the index the new point will get, so the quad leading to this point is
-    /// skipped.
+    /// Records the new point as its segment's last, so no quad joins it to the point after it.
     /// </summary>
     public void AddSegmentEnd(Vector2 point) {
         _pathSegments.Add(_pathPoints.Count);
@@ -402,6 +401,7 @@ public class CPathSprite3 : FSprite {
                 // remove last point and set this point too 0
 
                 _pathPoints.RemoveAt(_pathPoints.Count - 1);
+                if (GetSegmentEnd(1)) _pathSegments.RemoveAt(_pathSegments.Count - 1);
                 // Quad slot of the point being removed: its index minus the segment breaks.
                 int index = ((_currentIndex - 1) - _pathSegments.Count) * 4;
 
@@ -428,6 +428,7 @@ public class CPathSprite3 : FSprite {
     public void RemovePointLast() { 
         if (_pathPoints.Count > 0) {
             _pathPoints.RemoveAt(_pathPoints.Count - 1);
+            if (GetSegmentEnd(1)) _pathSegments.RemoveAt(_pathSegments.Count - 1);
             int index = ((_currentIndex - 1) - _pathSegments.Count) * 4;
 
             _localVertices[index] = Vector2.zero;
@@ -481,7 +482,7 @@ public class CPathSprite3 : FSprite {
 
                 renderVertices[e + 1].x = 0.0f;
                 renderVertices[e + 1].y = 0.0f;
-                renderVertices[e + 1].x = 0.0f;
+                renderVertices[e + 1].z = 0.0f;
 
                 renderVertices[e + 2].x = 0.0f;
                 renderVertices[e + 2].y = 0.0f;

@@ -53,9 +53,8 @@ public class CScrollHolder : FContainer, FSingleTouchableInterface
                 _holderSpriteProgress.RemoveAllChildren();
                 _spriteProgress = new List<FSprite>();
 
-                // Integer division: fewer than 8 dots gives no shift, and 8 to 15 dots shift the
-                // start left by 149.
-                Single x = Futile.screen.halfWidth - (149f * ((Single)(_maxProgress / 8))); //Center sprites depending on total number
+                // Half the 33-point spacing for each dot after the first, so the row is centred.
+                Single x = Futile.screen.halfWidth - (16.5f * (_maxProgress - 1)); //Center sprites depending on total number
 
                 for (Int32 i = 0; i < _maxProgress; i++)
                 {

@@ -78,8 +78,7 @@ public class CTutorialPageInfoImpl : CTutorialPageInfo
 
             _holder.AddChild(_spritePortal);
 
-            // Each call with showPortal adds another HandleUpdate subscription, and the
-            // finalizer's single removal takes away only one of them.
+            // HandleUpdate removes this subscription once the portal has left the stage.
             Futile.instance.SignalUpdate += HandleUpdate;
         }
 
@@ -172,6 +171,15 @@ public class CTutorialPageInfoImpl : CTutorialPageInfo
 
     protected void HandleUpdate()
     {
+        // Off the stage (slide cleared, panel or page removed), the portal no longer blinks.
+        FNode top = _spritePortal;
+        while (top.container != null) top = top.container;
+        if (top != Futile.stage)
+        {
+            Futile.instance.SignalUpdate -= HandleUpdate;
+            return;
+        }
+
         if (_spritePortal != null)
         {
             // One blink cycle lasts about one second: yellow for the first 0.5s after _timer,

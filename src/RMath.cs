@@ -175,9 +175,9 @@ public class RMath
         float PAx = P.x - A.x;
         float PAy = P.y - A.y;
 
-        // Cross product over squared length, so the result carries a sign that shows which side of
-        // AB P is on.
-        return (BAx * PAy - BAy * PAx) / (BAx * BAx + BAy * BAy);
+        // Squared cross product over squared length: the square of P's distance from line AB.
+        float cross = BAx * PAy - BAy * PAx;
+        return cross * cross / (BAx * BAx + BAy * BAy);
     }
 
     public static Vector2 GetClosetPoint(Vector2 A, Vector2 B, Vector2 P, Boolean segmentClamp)

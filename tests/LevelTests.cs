@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -155,6 +156,29 @@ public class LevelTests
 		{
 			CBar saved = (CBar)level.GetChildAt(i), read = CBar.LoadBar(lines[i].Substring("Shape=".Length), 0);
 			Assert.Equal(saved.From + "" + saved.To + saved.GetBarType() + saved.TwinEnabled, read.From + "" + read.To + read.GetBarType() + read.TwinEnabled);
+		}
+	}
+
+	[Fact]
+	public void ACommaDecimalLocaleSavesAndReadsLevelLinesWithPoints()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			string data = Play.Start();
+			CLevel level = new CLevel();
+			level.AddNewBar(new CBar(new Vector2(140.5f, 370), new Vector2(140, 125), 11, CBar.BarTypes.OneDir));
+			level.Mark = new FSprite("markHonorsInGame") { x = 700.5f, y = 300 };
+			level.SaveLevel();
+
+			string[] lines = File.ReadAllLines(Path.Combine(data, "Levels/World1/level1-1.txt"));
+			Assert.Equal(new[] { "Shape=2, 140.5, 370.0, 140.0, 125.0, 10, 0", "Mark=0,700.5,300.0" }, lines);
+			Assert.Equal(new Vector2(140.5f, 370), CBar.LoadBar(lines[0].Substring("Shape=".Length), 0).From);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

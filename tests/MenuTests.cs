@@ -67,15 +67,23 @@ public class MenuTests
 	[Fact]
 	public void TitleOpensAllLevelsWhileWorldTwoIsLockedAndResetsProgressAfter()
 	{
-		Play.Start();
+		string data = Play.Start();
 
 		Play.Tap("imgMainMenuDrawtheLineTopic");
 		Assert.Equal(MarkType.None, Play.State.GetLevelMark(8, 15));
 
+		Play.State.TimeTrialHighScoreSet(1, 50f, "Me");
 		Play.State.SetPrizeDateTime(1, System.DateTime.Now);
 		Play.Tap("imgMainMenuDrawtheLineTopic");
 		Assert.Equal(MarkType.Locked, Play.State.GetWorldMark(2));
 		Assert.Equal(MarkType.None, Play.State.GetLevelMark(1, 1));
 		Assert.False(CMain.instance.PrizeManager.Achieved(1));
+
+		// The reset is kept over a quit and a new start.
+		Host.Quit();
+		Play.Start(data);
+		Assert.Equal(MarkType.Locked, Play.State.GetWorldMark(2));
+		Assert.False(CMain.instance.PrizeManager.Achieved(1));
+		Assert.Equal(0f, Play.State.TimeTrialHighScoreGet(1, 0).HighScore);
 	}
 }

@@ -60,9 +60,16 @@ public class PieceTests
 		for (float x = 310f; x < 350f; x += 10f) path.AddPoint(new Vector2(x, PathY));
 
 		path.RemovePointSegmentLast();
+		Host.Frames(1);
 
 		Assert.Equal(9, path.GetPointCount());
 		Assert.Equal(new Vector2(180f, PathY), path.GetLastPoint());
+
+		// A path that starts with a stroke end takes it back.
+		path.RemoveAllPoints();
+		path.AddSegmentEnd(new Vector2(100f, PathY));
+		path.RemovePointLast();
+		Assert.Equal(0, path.GetPointCount());
 	}
 
 	[Fact]
@@ -102,6 +109,7 @@ public class PieceTests
 	[Theory]
 	[InlineData(typeof(CPathSprite))]
 	[InlineData(typeof(CPathSprite2))]
+	[InlineData(typeof(CPathSprite3))]
 	public void PathSpriteBuildsAQuadPerStepOfEachStrokeAndNoneAcrossASegmentEnd(Type type)
 	{
 		Play.Start();
@@ -111,15 +119,54 @@ public class PieceTests
 		Futile.stage.AddChild(path);
 		for (float x = 100f; x < 130f; x += 10f) points.AddPoint(new Vector2(x, PathY));
 		points.AddSegmentEnd(new Vector2(130f, PathY));
+		points.AddPoint(new Vector2(200f, PathY));
+		points.AddSegmentEnd(new Vector2(210f, PathY));
 		Host.Frames(1);
 		Assert.True(menu.SequenceEqual(Futile.stage.renderLayer.vertices.Take(menu.Length)), "the quads of the menu drawn before the path were cleared");
 		// The second stroke is added while the first is already drawn.
 		for (float x = 300f; x <= 320f; x += 10f) points.AddPoint(new Vector2(x, PathY));
 		Host.Frames(1);
 
-		foreach (float x in new float[] { 100f, 110f, 120f, 310f }) Assert.True(HasQuad(x, x + 10f), "no quad from x " + x);
+		foreach (float x in new float[] { 100f, 110f, 120f, 200f, 310f }) Assert.True(HasQuad(x, x + 10f), "no quad from x " + x);
 		Assert.True(HasQuad(300f, 310f), "the stroke after the segment end does not start at its first point");
-		Assert.False(HasQuad(130f, 300f), "a quad joins the strokes across the segment end");
+		Assert.False(HasQuad(130f, 200f) || HasQuad(210f, 300f), "a quad joins the strokes across a segment end");
+
+		// A stroke end taken back at once leaves the line to go on from the point before it.
+		points.AddSegmentEnd(new Vector2(330f, PathY));
+		points.RemovePointLast();
+		Host.Frames(1);
+		points.AddPoint(new Vector2(330f, PathY));
+		points.AddPoint(new Vector2(340f, PathY));
+		Host.Frames(1);
+		Assert.True(HasQuad(330f, 340f), "the line breaks where the stroke end was taken back");
+	}
+
+	[Theory]
+	[InlineData(typeof(CPathSprite))]
+	[InlineData(typeof(CPathSprite2))]
+	public void PathSpriteRebuildsTheStrokesAroundAPointInsertedBeforeAStrokeEnd(Type type)
+	{
+		Play.Start();
+		FSprite path = (FSprite)Activator.CreateInstance(type, "Images/imgChalkLine");
+		dynamic points = path;
+		Futile.stage.AddChild(path);
+		for (float x = 100f; x < 130f; x += 10f) points.AddPoint(new Vector2(x, PathY));
+		points.AddSegmentEnd(new Vector2(130f, PathY));
+		for (float x = 300f; x <= 320f; x += 10f) points.AddPoint(new Vector2(x, PathY));
+		Host.Frames(1);
+
+		points.AddPointAtIndex(new Vector2(105f, PathY), 1);
+		Host.Frames(1);
+
+		Assert.True(HasQuad(100f, 105f) && HasQuad(105f, 110f), "the quads around the inserted point are not rebuilt");
+		Assert.True(HasQuad(120f, 130f) && !HasQuad(130f, 300f), "the stroke end did not move with its point");
+	}
+
+	[Fact]
+	public void LinePointDistSqrIsTheSquaredDistanceOnEitherSide()
+	{
+		Assert.Equal(4.0, RMath.LinePointDistSqr(new Vector2(0f, 0f), new Vector2(4f, 0f), new Vector2(1f, 2f)), 3);
+		Assert.Equal(4.0, RMath.LinePointDistSqr(new Vector2(0f, 0f), new Vector2(4f, 0f), new Vector2(1f, -2f)), 3);
 	}
 
 	[Theory]

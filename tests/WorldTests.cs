@@ -37,6 +37,20 @@ public class WorldTests
 		Play.Draw(30, 240, 770, 240);
 		Play.Tap("imgContinue");
 		Assert.True(Play.Shows("Level 2") && !Play.Shows("imgTutorialSlide2-1"), Host.Screen());
+
+		// World 6's portal slide, shown again after the next one, stops blinking its portal once left.
+		Play.State.SetLevelMark(6, 1, MarkType.None);
+		Play.State.World = 6;
+		CMain.instance.GoToPage(CPageType.LevelSelectPage);
+		Host.Wait(1.5f);
+		Play.Tap("imgLevelSelectLevel1");
+		Play.Tap("imgInfoPageNext");
+		Play.Tap("imgInfoPageNext");
+		FSprite portal = (FSprite)Play.Find("imgTutorialPortal");
+		Play.Tap("buttonBack2_normal");
+		portal.color = UnityEngine.Color.black;
+		Host.Wait(1.5f);
+		Assert.Equal(UnityEngine.Color.black, portal.color);
 	}
 
 	[Fact]
