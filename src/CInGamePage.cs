@@ -46,7 +46,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
 
     private bool _gameStartet;
 
-    private CInGamePageInfoK _inGamePageInfoL;
+    private CInGamePageInfo _inGamePageInfo;
 
     private FButton _buttonPause;
     private bool _gamePaused;
@@ -108,7 +108,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
 
         _holderGame.alpha = 1f;
         _gameStartet = true;
-        _inGamePageInfoL = null;
+        _inGamePageInfo = null;
 
         // The tutorial is shown outside time trial for worlds below 8: once if it has not been
         // seen yet, and on a first try of any world after the first. The game layer stays hidden
@@ -272,7 +272,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                 _buttonPause.scale = 0f;
             }
 
-            CInGamePageInfoK ingamePageInfo = CPageInfoFactories.CreateIngamePageInfo();
+            CInGamePageInfo ingamePageInfo = CPageInfoFactories.CreateIngamePageInfo();
             ingamePageInfo.AddToContainer(_holderGame);
 
             ingamePageInfo.SetPageInfoTimeTrialStart(CGameState.WorldNames[CMain.instance.GameState.World - 1]);
@@ -356,7 +356,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
         }
 
         // Keyboard
-        if (_keyboard != null && _inGamePageInfoL != null)
+        if (_keyboard != null && _inGamePageInfo != null)
         {
             // On Android the text is read while the keyboard is still open, so the name updates as
             // it is typed. Elsewhere it is read only when the keyboard is done.
@@ -368,21 +368,21 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                 {
                     if (Application.platform == RuntimePlatform.Android)
                     {
-                        _inGamePageInfoL.SetPlayerName(string.Empty);
+                        _inGamePageInfo.SetPlayerName(string.Empty);
                     }
                     else
                     {
-                        _inGamePageInfoL.SetPlayerName("Enter name");
+                        _inGamePageInfo.SetPlayerName("Enter name");
                     }
                 }
-                else if (_inGamePageInfoL.GetPlayerName() != _keyboard.text)
+                else if (_inGamePageInfo.GetPlayerName() != _keyboard.text)
                 {
                     string playerName = _keyboard.text;
                     // Names are cut to 13 characters. The cut text is written back to the keyboard
                     // so that the next frame compares equal and does not reapply it.
                     playerName = playerName.Substring(0, Math.Min(playerName.Length, 13));
                     _keyboard.text = playerName;
-                    _inGamePageInfoL.SetPlayerName(playerName);
+                    _inGamePageInfo.SetPlayerName(playerName);
                 }
             }
         }
@@ -617,10 +617,10 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                         // Tracking
                         CMain.instance.GameManager.NotifyObservers(new CGameEvent(GameEventType.TimeTrialCompleted, "Completed"));
 
-                        if (_inGamePageInfoL == null)
+                        if (_inGamePageInfo == null)
                         {
-                            _inGamePageInfoL = CPageInfoFactories.CreateIngamePageInfo();
-                            _inGamePageInfoL.AddToContainer(_holderGame);
+                            _inGamePageInfo = CPageInfoFactories.CreateIngamePageInfo();
+                            _inGamePageInfo.AddToContainer(_holderGame);
                         }
 
                         _timeTrialPrize = false;
@@ -630,14 +630,14 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                         {
                             _timeTrialPrize = true;
 
-                            _inGamePageInfoL.ClearSlide();
+                            _inGamePageInfo.ClearSlide();
                             int prizeNum = CMain.instance.GameState.PrizesAchieved[0];
                             CMain.instance.GameState.PrizesAchieved.RemoveAt(0); 
-                            _inGamePageInfoL.SetPageInfoTrophy("imgPrize" + prizeNum, Color.black, "Congratulations\nYou earned a trophy", CPrizesPage.PrizesName[prizeNum - 1], CPrizesPage.PrizesText[prizeNum - 1]);
+                            _inGamePageInfo.SetPageInfoTrophy("imgPrize" + prizeNum, Color.black, "Congratulations\nYou earned a trophy", CPrizesPage.PrizesName[prizeNum - 1], CPrizesPage.PrizesText[prizeNum - 1]);
                         }
                         else
                         {
-                            _inGamePageInfoL.SetPageInfoTimeTrial(
+                            _inGamePageInfo.SetPageInfoTimeTrial(
                                 CMain.instance.GameState.TimeTrialCounter,
                                 CMain.instance.GameState.TimeTrialIsPersonalBest(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter),
                                 CGameState.WorldNames[CMain.instance.GameState.World - 1],
@@ -645,7 +645,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                             );
                         }
 
-                        _inGamePageInfoL.EventHandler += delegate(CPageInfo sender, object[] eventArgs)
+                        _inGamePageInfo.EventHandler += delegate(CPageInfo sender, object[] eventArgs)
                         {
                             // "continue" steps through the chain: any remaining trophies first,
                             // then the time summary if trophies were shown, and only then stores
@@ -655,31 +655,31 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                             {
                                 if (CMain.instance.GameState.PrizesAchieved.Count > 0)
                                 {
-                                    _inGamePageInfoL.FadeOut(
+                                    _inGamePageInfo.FadeOut(
                                         delegate()
                                         {
-                                            _inGamePageInfoL.ClearSlide();
+                                            _inGamePageInfo.ClearSlide();
                                             int prizeNum = CMain.instance.GameState.PrizesAchieved[0];
                                             CMain.instance.GameState.PrizesAchieved.RemoveAt(0);
-                                            _inGamePageInfoL.SetPageInfoTrophy("imgPrize" + prizeNum, Color.black, "Congratulations\nYou earned a trophy", CPrizesPage.PrizesName[prizeNum - 1], CPrizesPage.PrizesText[prizeNum - 1]);
-                                            _inGamePageInfoL.FadeIn();
+                                            _inGamePageInfo.SetPageInfoTrophy("imgPrize" + prizeNum, Color.black, "Congratulations\nYou earned a trophy", CPrizesPage.PrizesName[prizeNum - 1], CPrizesPage.PrizesText[prizeNum - 1]);
+                                            _inGamePageInfo.FadeIn();
                                         }
                                     );
                                 }
                                 else if (_timeTrialPrize)
                                 {
-                                    _inGamePageInfoL.FadeOut(
+                                    _inGamePageInfo.FadeOut(
                                         delegate()
                                         {
                                             _timeTrialPrize = false;
-                                            _inGamePageInfoL.ClearSlide();
-                                            _inGamePageInfoL.SetPageInfoTimeTrial(
+                                            _inGamePageInfo.ClearSlide();
+                                            _inGamePageInfo.SetPageInfoTimeTrial(
                                                 CMain.instance.GameState.TimeTrialCounter,
                                                 CMain.instance.GameState.TimeTrialIsPersonalBest(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter),
                                                 CGameState.WorldNames[CMain.instance.GameState.World - 1],
                                                 "Enter name"
                                             );
-                                            _inGamePageInfoL.FadeIn();
+                                            _inGamePageInfo.FadeIn();
                                         }
                                     );
                                 }
@@ -687,23 +687,23 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                 {
                                     // The time is stored under the name currently shown on the
                                     // panel, which may still be the "Enter name" placeholder.
-                                    CMain.instance.GameState.TimeTrialHighScoreSet(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter, _inGamePageInfoL.GetPlayerName());
+                                    CMain.instance.GameState.TimeTrialHighScoreSet(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter, _inGamePageInfo.GetPlayerName());
                                     CMain.instance.GoToPage(CPageType.WorldSelectPage, true);
-                                    _inGamePageInfoL.SlideOut(delegate() { _inGamePageInfoL.RemoveFromContainer(); });
+                                    _inGamePageInfo.SlideOut(delegate() { _inGamePageInfo.RemoveFromContainer(); });
                                 }
                             }
                             else if (eventArgs[0].ToString() == "continueSubmit")
                             {
                                 CMain.instance.GoToPage(CPageType.WorldSelectPage, true);
-                                _inGamePageInfoL.SlideOut(delegate() { _inGamePageInfoL.RemoveFromContainer(); });
+                                _inGamePageInfo.SlideOut(delegate() { _inGamePageInfo.RemoveFromContainer(); });
                             }
                             else if (eventArgs[0].ToString() == "submit")
                             {
                                 // The score is stored locally before it is sent, so the local
                                 // record exists even if submission fails.
-                                CMain.instance.GameState.TimeTrialHighScoreSet(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter, _inGamePageInfoL.GetPlayerName());
-                                _inGamePageInfoL.ClearSlide();
-                                _inGamePageInfoL.SetPageInfoTimeTrialSubmit(
+                                CMain.instance.GameState.TimeTrialHighScoreSet(CMain.instance.GameState.World, CMain.instance.GameState.TimeTrialCounter, _inGamePageInfo.GetPlayerName());
+                                _inGamePageInfo.ClearSlide();
+                                _inGamePageInfo.SetPageInfoTimeTrialSubmit(
                                     "Submitting your score\nPlease wait...",
                                     string.Empty,
                                     false
@@ -711,11 +711,11 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                 // A null error in the callback counts as success. Either way the
                                 // panel is rebuilt with a result message and icon once the
                                 // fade-out finishes.
-                                CMain.instance.Rest.H(_inGamePageInfoL.GetPlayerName(), delegate(Dictionary<string, object> dict, string error)
+                                CMain.instance.Rest.H(_inGamePageInfo.GetPlayerName(), delegate(Dictionary<string, object> dict, string error)
                                     {
-                                        _inGamePageInfoL.FadeOut(delegate()
+                                        _inGamePageInfo.FadeOut(delegate()
                                         {
-                                            _inGamePageInfoL.ClearSlide();
+                                            _inGamePageInfo.ClearSlide();
 
                                             string messageTxt = "Your score has been succesfully submitted\nView High Scores to check your ranking";
                                             if (error != null)
@@ -723,12 +723,12 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                                 messageTxt = "Your score could not be submitted\nMake sure you are connected to the internet,\nthen try to submit again";
                                             }
 
-                                            _inGamePageInfoL.SetPageInfoTimeTrialSubmit(
+                                            _inGamePageInfo.SetPageInfoTimeTrialSubmit(
                                                 messageTxt,
                                                 error == null ? "imgOK" : "imgFailed",
                                                 true
                                             );
-                                            _inGamePageInfoL.FadeIn();
+                                            _inGamePageInfo.FadeIn();
                                         });
                                     }
                                 );
@@ -741,10 +741,10 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                 {
                                     _keyboard.active = false;
                                 }
-                                _keyboard = CKeyboard.Open(_inGamePageInfoL.GetPlayerName(), false, false, false, true, "Enter name");
+                                _keyboard = CKeyboard.Open(_inGamePageInfo.GetPlayerName(), false, false, false, true, "Enter name");
                             }
                         };
-                        _inGamePageInfoL.SlideIn();
+                        _inGamePageInfo.SlideIn();
                     }
                 }
                 else
@@ -754,7 +754,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                     int world = CMain.instance.GameState.World;
                     int level = CMain.instance.GameState.Level;
 
-                    CInGamePageInfoK inGamePageInfo = CPageInfoFactories.CreateIngamePageInfo();
+                    CInGamePageInfo inGamePageInfo = CPageInfoFactories.CreateIngamePageInfo();
                     inGamePageInfo.AddToContainer(_holderGame);
 
                     inGamePageInfo.SetPageInfoLevelEnd(world, level, markNew == MarkType.Honors, "Well Done", "You completed the level");

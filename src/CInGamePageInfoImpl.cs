@@ -5,7 +5,7 @@ using UnityEngine;
 /// Concrete in-game panel: every Set method adds its widgets to one private container inside the
 /// holder, so ClearSlide and the fades touch only this page's content, not the holder itself.
 /// </summary>
-public class CInGamePageInfoImpl : CInGamePageInfoK {
+public class CInGamePageInfoImpl : CInGamePageInfo {
   private readonly FContainer _holder;
   private FLabel _labelPlayername;
   /// <summary>

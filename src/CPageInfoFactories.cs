@@ -12,7 +12,7 @@ public static class CPageInfoFactories {
     return new CTutorialPageInfoImpl(pif.CreatePageInfoHolder(), pif.CreatePageInfoEffects());
   }
 
-  public static CInGamePageInfoK CreateIngamePageInfo() {
+  public static CInGamePageInfo CreateIngamePageInfo() {
     CTopBoardSpritePageInfoHolderEffects pif = new CTopBoardSpritePageInfoHolderEffects();
     return new CInGamePageInfoImpl(pif.CreatePageInfoHolder(), pif.CreatePageInfoEffects());
   }

@@ -302,7 +302,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		// On the first time trial the hint panel pauses touch and arrows until it is dismissed,
 		// and dismissing it clears TimeTrialFirstTry so it shows only once.
 		if (CMain.instance.GameState.TimeTrial && CMain.instance.GameState.TimeTrialFirstTry) {
-			CInGamePageInfoK pageInfo = CPageInfoFactories.CreateIngamePageInfo();
+			CInGamePageInfo pageInfo = CPageInfoFactories.CreateIngamePageInfo();
 			pageInfo.AddToContainer(this);
 			pageInfo.SetPageInfoTimeTrialInfo("Unlock more Time Trials\nby progressing in normal mode");
 			

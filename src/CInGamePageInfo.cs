@@ -5,9 +5,9 @@ using UnityEngine;
 /// Contract for in-game info pages: level and world end, trophies, and the time-trial start, result
 /// and submit pages. It also gets and sets the player name.
 /// </summary>
-public abstract class CInGamePageInfoK : CPageInfo
+public abstract class CInGamePageInfo : CPageInfo
 {
-    public CInGamePageInfoK(CPageInfoHolder pageInfoHolder, CPageInfoEffects pageInfoEffects)
+    public CInGamePageInfo(CPageInfoHolder pageInfoHolder, CPageInfoEffects pageInfoEffects)
         : base(pageInfoHolder, pageInfoEffects)
     {
 
