@@ -711,7 +711,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                 // A null error in the callback counts as success. Either way the
                                 // panel is rebuilt with a result message and icon once the
                                 // fade-out finishes.
-                                CMain.instance.Rest.H(_inGamePageInfo.GetPlayerName(), delegate(Dictionary<string, object> dict, string error)
+                                CMain.instance.Rest.Submit_Highscore(_inGamePageInfo.GetPlayerName(), delegate(Dictionary<string, object> dict, string error)
                                     {
                                         _inGamePageInfo.FadeOut(delegate()
                                         {

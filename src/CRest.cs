@@ -33,7 +33,7 @@ public class CRest : MonoBehaviour
 	/// <summary>
 	/// Submits the current time-trial result; dict holds the stored row with its rank.
 	/// </summary>
-	public void H(string playerName, Action<Dictionary<string, object>, string> callback)
+	public void Submit_Highscore(string playerName, Action<Dictionary<string, object>, string> callback)
 	{
 		Dictionary<string, object> body = new Dictionary<string, object>();
 		body["world"] = CMain.instance.GameState.World;

@@ -109,7 +109,7 @@ public class ScoreTests
 		Play.State.World = 1;
 		Play.State.TimeTrialCounter = time;
 		string error = "pending";
-		CMain.instance.Rest.H(name, (dict, e) => error = e);
+		CMain.instance.Rest.Submit_Highscore(name, (dict, e) => error = e);
 		WaitUntil(() => error != "pending");
 		Assert.Null(error);
 	}
