@@ -112,7 +112,7 @@ public class CGameState
     {
         _levelMarks = new MarkType[CGameState.MaxWorlds, CGameState.LevelsPerWorld];
 
-        TimeTrialCompletedWorlds = new bool[8];
+        TimeTrialCompletedWorlds = new bool[CGameState.MaxWorlds];
 
         LoadGame();
     }
@@ -332,7 +332,7 @@ public class CGameState
         bool honors = true;
         for (int level = 0; level < CGameState.LevelsPerWorld; level++)
         {
-            if(_levelMarks[world - 1, level] == MarkType.Locked || _levelMarks[world - 1, level] == (MarkType)0)
+            if(_levelMarks[world - 1, level] == MarkType.Locked || _levelMarks[world - 1, level] == MarkType.None)
             { 
               honors = false;
             }
@@ -644,7 +644,7 @@ public class CGameState
             {
                 if (highscore < _timeTrialHighScores[world - 1, pos].HighScore || Math.Abs(_timeTrialHighScores[world - 1, pos].HighScore) < 0.1)
                 {
-                    for (int pos2 = 9; pos2 > pos; pos2--)
+                    for (int pos2 = CGameState.MaxHighScoresPerWorld - 1; pos2 > pos; pos2--)
                     {
                         _timeTrialHighScores[world - 1, pos2] = _timeTrialHighScores[world - 1, pos2-1];
                     }

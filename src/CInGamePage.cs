@@ -113,7 +113,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
         // The tutorial is shown outside time trial for worlds below 8: once if it has not been
         // seen yet, and on a first try of any world after the first. The game layer stays hidden
         // and drawing stays locked until "play" is pressed.
-        if (!CMain.instance.GameState.TimeTrial && CMain.instance.GameState.World < 8)
+        if (!CMain.instance.GameState.TimeTrial && CMain.instance.GameState.World < CGameState.MaxWorlds)
         {
             if (!CMain.instance.GameState.TutorialDone || (CMain.instance.GameState.World > 1 && CMain.instance.GameState.WorldFirstTry()))      // First world starting at (1-1)
             {
@@ -229,7 +229,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
         string levelName = "Level " + CMain.instance.GameState.Level;
         if (CMain.instance.GameState.TimeTrial)
         {
-            levelName += " / 15";
+            levelName += " / " + CGameState.LevelsPerWorld;
         }
         _labelLevel = new FLabel("DKCrayonCrumble", levelName);
         _labelLevel.anchorX = 0f;
@@ -583,7 +583,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                 {
                     // A time trial run is 15 levels. Levels below 15 reload this page for the next
                     // level with the timer still running. Level 15 shows the final panel.
-                    if (CMain.instance.GameState.Level < 15)
+                    if (CMain.instance.GameState.Level < CGameState.LevelsPerWorld)
                     {
                         CMain.instance.GameState.TimeTrialNextLevel();
                         CMain.instance.GoToPage(CPageType.InGamePage, false);
@@ -792,7 +792,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                     }
                                 );
                             }
-                            else if (level == 15)
+                            else if (level == CGameState.LevelsPerWorld)
                             {
                                 CMain.instance.GameState.AddProgress(false);
 
@@ -804,7 +804,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
                                         string messageTxt = "and unlocked a new world.\nGo try it out";
                                         // Completing world 8 or higher counts as finishing the
                                         // whole game.
-                                        bool gameOver = CMain.instance.GameState.World >= 8;
+                                        bool gameOver = CMain.instance.GameState.World >= CGameState.MaxWorlds;
                                         if (gameOver)
                                         {
                                             congrats = "Amazing!";

@@ -121,7 +121,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		
 		// World cards are added in order 1..8, so child index i is world i+1; the visibility loop,
 		// the highscore result and the touch loop all rely on that.
-		for (int index = 1; index <= 8; index++) {
+		for (int index = 1; index <= CGameState.MaxWorlds; index++) {
 			CMarkButton button = null;
 			if (CMain.instance.GameState.HighScore == false) {
 				// Normal and time trial cards are placed half a screen apart, so the slide step in
@@ -146,8 +146,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 	                spriteProgress.y = -80.0f;
 	                button.AddChild(spriteProgress);
 	
-	                // The denominator is fixed at 15 levels per world.
-	                string valueStr = CMain.instance.GameState.GetLevelsUnlocked(index) + "/" + 15;
+	                string valueStr = CMain.instance.GameState.GetLevelsUnlocked(index) + "/" + CGameState.LevelsPerWorld;
 	                FLabel labelProgress = new FLabel("DKCrayonCrumble", valueStr);
 	                labelProgress.x = -90.0f;
 	                labelProgress.y = -84.0f;
@@ -259,11 +258,11 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		_buttonSliderRight.x = Futile.screen.halfWidth + 180.0f;
 		_buttonSliderRight.y = Futile.screen.halfHeight - 150.0f;
 		_buttonSliderRight.SignalRelease += delegate(FButton button) {
-			_targetProgress = Math.Min(_targetProgress + 1, 8);
+			_targetProgress = Math.Min(_targetProgress + 1, CGameState.MaxWorlds);
 			_easeDuration = 0.6f;
 			_dirty = true;
         };
-		_buttonSliderRight.Enabled = _targetProgress < 8;
+		_buttonSliderRight.Enabled = _targetProgress < CGameState.MaxWorlds;
         AddChild(_buttonSliderRight);
 		
         _buttonSliderLeft = new FButton("buttonWorldSelectPrevious_normal", "buttonWorldSelectPrevious_over", "ClickSound");
@@ -277,7 +276,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		_buttonSliderLeft.Enabled = _targetProgress > 1;
         AddChild(_buttonSliderLeft);
 		
-		for (int index = 0; index < 8; index++) {
+		for (int index = 0; index < CGameState.MaxWorlds; index++) {
             FSprite progressSprite = new FSprite("imgWorldSelectEmptyDot");
             progressSprite.x = (Futile.screen.halfWidth - 116) + (index * 33);
             progressSprite.y = Futile.screen.halfHeight - 150.0f;
@@ -344,9 +343,9 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 				value = Mathf.RoundToInt(_currentProgress);
 			}
 			
-			value = Mathf.Clamp(value, 1, 8);
+			value = Mathf.Clamp(value, 1, CGameState.MaxWorlds);
 			
-			for (int index = 1; index <= 8; index++) {
+			for (int index = 1; index <= CGameState.MaxWorlds; index++) {
 				if (index == value) {
 					_spriteProgress[index - 1].element = Futile.atlasManager.GetElementWithName("imgWorldSelectDotFull");
 				}
@@ -356,7 +355,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 			}
 			
 			_buttonSliderLeft.Enabled = value > 1;
-			_buttonSliderRight.Enabled = value < 8;
+			_buttonSliderRight.Enabled = value < CGameState.MaxWorlds;
 			_updateProgress = false;
 		}
 		
@@ -374,7 +373,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 			_currentProgress -= Mathf.Clamp(_touchPositionDelta.x, -MaxSlideSpeed, MaxSlideSpeed) / Futile.screen.halfWidth;
 			// The limits 0.75 and 8.25 let the user drag a quarter world past either end for
 			// rubber-banding.
-			_currentProgress = Mathf.Clamp(_currentProgress, 0.75f, 8.25f);
+			_currentProgress = Mathf.Clamp(_currentProgress, 0.75f, CGameState.MaxWorlds + 0.25f);
 			_touchSlide = true;
 		}
 		
@@ -401,7 +400,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 			
 			// The target may briefly be 0 or 9; it is pulled back into 1..8 once the progress
 			// passes the overshoot limits.
-			_targetProgress = Mathf.Clamp(_targetProgress, 0, 9);
+			_targetProgress = Mathf.Clamp(_targetProgress, 0, CGameState.MaxWorlds + 1);
 			
 			// Ease duration only gates the easing below; the Lerp speed does not depend on it.
 			_easeDuration = Mathf.Clamp(Mathf.Abs(_targetProgress - _currentProgress), 0.0f, 1.0f);
@@ -414,8 +413,8 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		}
 		
 		if (_touchSlide == false && _easeDuration > 0.0f) {
-			if (_currentProgress <= 0.75f || _currentProgress >= 8.25f) {
-				_targetProgress = Mathf.Clamp(_targetProgress, 1, 8);
+			if (_currentProgress <= 0.75f || _currentProgress >= CGameState.MaxWorlds + 0.25f) {
+				_targetProgress = Mathf.Clamp(_targetProgress, 1, CGameState.MaxWorlds);
 			}
 			
 			// Exponential easing at a rate of four per second, so the target is approached but
@@ -441,7 +440,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 
         }
         var cpn = cp;
-        if (cp < 8)
+        if (cp < CGameState.MaxWorlds)
         {
            
             cpn = cp + 1;
@@ -597,7 +596,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 			highscores.Add(highscore);
 		}
 		
-		for (int world = 1; world <= 8; world++) {
+		for (int world = 1; world <= CGameState.MaxWorlds; world++) {
 			// The cast assumes highscore mode, where every child is a CMarkButton in world order.
 			CMarkButton button = (CMarkButton) _holderMarkButtonWorlds.GetChildAt(world - 1);
 			
@@ -657,7 +656,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		_touchButton = null;
 
         // A card button gets the touch first, so a tap with no real drag still selects a world.
-        for (var index = 0; index < 8; index++)
+        for (var index = 0; index < CGameState.MaxWorlds; index++)
         {
 			FButton button = ((CMarkButton) _holderMarkButtonWorlds.GetChildAt(index)).Button;
 			
