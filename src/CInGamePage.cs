@@ -62,7 +62,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
         // This subscription is undone in HandleRemovedFromStage. Both must stay paired, or updates
         // and touches would keep reaching a removed page.
         Futile.touchManager.AddSingleTouchTarget(this);
-        Futile.instance.SignalUpdate += new Futile.FutileUpdateDelegate(HandleUpdate);
+        Futile.instance.SignalUpdate += HandleUpdate;
 
         base.HandleAddedToStage();
     }
@@ -70,7 +70,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
     public override void HandleRemovedFromStage()
     {
         Futile.touchManager.RemoveSingleTouchTarget(this);
-        Futile.instance.SignalUpdate -= new Futile.FutileUpdateDelegate(HandleUpdate);
+        Futile.instance.SignalUpdate -= HandleUpdate;
 
         base.HandleRemovedFromStage();
     }
@@ -406,7 +406,7 @@ public class CInGamePage : CPage, FSingleTouchableInterface
             bool passed = _pointPath.PassBars(_level);
             if (passed)
             {
-                int isPassed = _level.GetBarOkCount();       // Force HandlePassed
+                _level.GetBarOkCount();       // Force HandlePassed
             }
         }
 

@@ -176,7 +176,6 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// continue and name-edit handlers read.
   /// </summary>
   public override void SetPageInfoTimeTrial(float timeTotal, bool record, string worldname, string playername) {
-    FContainer holder = _holder;
     FLabel fronttitle = new FLabel("DKCrayonCrumble", "Time Trial");
     fronttitle.y = -50 - lpx;
     fronttitle.x = 0 + lpx;
@@ -196,31 +195,31 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     trophy.anchorY = 1f;
     trophy.scale = 1.1f;
     trophy.color = Color.grey;
-    holder.AddChild(trophy);
+    _holder.AddChild(trophy);
 
     trophy = new FLabel("DKCrayonCrumble", worldname + " completed!");
     trophy.y = -90;
     trophy.anchorY = 1f;
     trophy.scale = 1.1f;
     trophy.color = Color.black;
-    holder.AddChild(trophy);
+    _holder.AddChild(trophy);
 
     // Two honor marks, at x = ±150, framing the time line.
     FSprite starSprite = new FSprite("markHonorsInGame");
     starSprite.x = 150;
     starSprite.y = -235;
-    holder.AddChild(starSprite);
+    _holder.AddChild(starSprite);
     starSprite = new FSprite("markHonorsInGame");
     starSprite.x = -150;
     starSprite.y = -235;
-    holder.AddChild(starSprite);
+    _holder.AddChild(starSprite);
 
     string title = CUtils.FloatToTimeStr(timeTotal);
     FLabel trophyName = new FLabel("DKCrayonCrumble", "Your time: " + title);
     trophyName.y = -240;
     trophyName.scale = 0.9f;
     trophyName.color = Color.black;
-    holder.AddChild(trophyName);
+    _holder.AddChild(trophyName);
 
     // The edit field reports "playername" with the current text on every release; it is never
     // disabled.
@@ -230,7 +229,7 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     _buttonPlayName.SignalRelease += (button) => {
       this.OnEvent(this, new object[] { "playername", this._labelPlayername.text });
     };
-    holder.AddChild(_buttonPlayName);
+    _holder.AddChild(_buttonPlayName);
 
     // The label is added after the edit-field button, so it is drawn on top of it.
     _labelPlayername = new FLabel("DKCrayonCrumble", playername);
@@ -238,11 +237,11 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     _labelPlayername.y = -180;
     _labelPlayername.scale = 0.9f;
     _labelPlayername.color = Color.black;
-    holder.AddChild(_labelPlayername);
+    _holder.AddChild(_labelPlayername);
 
     FButton _buttonSubmit = new FButton("imgInfoPageNext", "imgInfoPageNext", "ClickSound");
     _buttonSubmit.scaleX = 1f; _buttonSubmit.x = 0;_buttonSubmit.y = -300;
-    holder.AddChild(_buttonSubmit);
+    _holder.AddChild(_buttonSubmit);
     // This handler closes over the local button and disables that button instead of the argument,
     // which is the same object.
     _buttonSubmit.SignalRelease += delegate(FButton button) {
@@ -256,14 +255,14 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     trophyText.x = 0 + lpx;
     trophyText.scale = 1.3f;
     trophyText.color = Color.grey;
-    holder.AddChild(trophyText);
+    _holder.AddChild(trophyText);
 
     trophyText = new FLabel("DKCrayonCrumble", "Submit");
     trophyText.y = -300;
     trophyText.x = 0;
     trophyText.scale = 1.3f;
     trophyText.color = Color.black;
-    holder.AddChild(trophyText);    
+    _holder.AddChild(trophyText);    
 
     // Reports "continue" together with the name, unlike the trophy and level pages, which send
     // "continue" alone.
@@ -274,7 +273,6 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   }
 
   public override void SetPageInfoTimeTrialStart(string worldname) {
-    FContainer holder = _holder;
     FLabel label = new FLabel("DKCrayonCrumble", "Time Trial");
     label.y = -70 - lpx;
     label.x = 0 + lpx;
@@ -299,16 +297,16 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     trophyText.anchorY = 1f;
     trophyText.scale = 1f;
     trophyText.color = Color.black;
-    holder.AddChild(trophyText);
+    _holder.AddChild(trophyText);
 
     FSprite spriteBlueClock = new FSprite("imgClockBlue");
     spriteBlueClock.x = 180;
     spriteBlueClock.y = -105;
-    holder.AddChild(spriteBlueClock);
+    _holder.AddChild(spriteBlueClock);
     FSprite spriteRedClock = new FSprite("imgClockRed");
     spriteRedClock.x = -160;
     spriteRedClock.y = -290;
-    holder.AddChild(spriteRedClock);
+    _holder.AddChild(spriteRedClock);
 
     AddButton(_holder, CButtonSide.Right, "imgInfoPageNext", "buttonTutorialPlay_normal", delegate(FButton button) {
       button.Enabled = false;
@@ -321,19 +319,18 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// "worldContinue".
   /// </summary>
   public override void SetPageInfoWorldEnd(int world, int level, bool gameCompleted, string title, string text1, string text2) {
-    FContainer holder = _holder;
     FLabel label = new FLabel("DKCrayonCrumble", title);
     label.y = -50 - lpx;
     label.x = 0 + lpx;
     label.color = Color.grey;
     label.scale = 1.5f;
-    holder.AddChild(label);
+    _holder.AddChild(label);
 
     label = new FLabel("DKCrayonCrumble", title);
     label.y = -50;
     label.color = Color.black;
     label.scale = 1.5f;
-    holder.AddChild(label);
+    _holder.AddChild(label);
 
     int deltax = 170;
     int y = -50;
@@ -352,20 +349,20 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
       trophyText1.y = -110;
       trophyText1.scale = 0.9f;
       trophyText1.color = Color.black;
-      holder.AddChild(trophyText1);
+      _holder.AddChild(trophyText1);
 
       FLabel trophyText2 = new FLabel("DKCrayonCrumble", text2);
       trophyText2.y = -300;
       trophyText2.scale = 0.9f;
       trophyText2.color = Color.black;
-      holder.AddChild(trophyText2);
+      _holder.AddChild(trophyText2);
 
       // The sprite name is built from the world number, for example world 3 gives "imgWorldEnd3",
       // so such an element must exist for every world that reaches this page.
       FSprite spriteLevel = new FSprite("imgWorldEnd" + world);
       spriteLevel.y = -200;
       spriteLevel.scale = 1f;
-      holder.AddChild(spriteLevel);
+      _holder.AddChild(spriteLevel);
 
     }
 
@@ -374,13 +371,13 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
       trophyText1.y = -110;
       trophyText1.scale = 0.9f;
       trophyText1.color = Color.black;
-      holder.AddChild(trophyText1);
+      _holder.AddChild(trophyText1);
 
       FLabel trophyText2 = new FLabel("DKCrayonCrumble", text2);
       trophyText2.y = -250;
       trophyText2.scale = 0.8f;
       trophyText2.color = Color.black;
-      holder.AddChild(trophyText2);
+      _holder.AddChild(trophyText2);
 
       // Two player sprites at x = ±70 with the star between them, all at y = -150.
       int x = 70;
@@ -473,7 +470,6 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   }
 
   public override void SetPageInfoTimeTrialInfo(string text) {
-    FContainer holder = _holder;
     FLabel label = new FLabel("DKCrayonCrumble", "Time Trial");
     label.y = -70 - lpx;
     label.x = 0 + lpx;
@@ -492,16 +488,16 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     trophyText.anchorY = 1f;
     trophyText.scale = 1f;
     trophyText.color = Color.black;
-    holder.AddChild(trophyText);
+    _holder.AddChild(trophyText);
 
     FSprite spriteBlueClock = new FSprite("imgClockBlue");
     spriteBlueClock.x = 180;
     spriteBlueClock.y = -105;
-    holder.AddChild(spriteBlueClock);
+    _holder.AddChild(spriteBlueClock);
     FSprite spriteRedClock = new FSprite("imgClockRed");
     spriteRedClock.x = -160;
     spriteRedClock.y = -290;
-    holder.AddChild(spriteRedClock);
+    _holder.AddChild(spriteRedClock);
 
     AddButton(_holder, CButtonSide.Right, "imgInfoPageNext", "buttonGO_normal", delegate(FButton button) {
       button.Enabled = false;

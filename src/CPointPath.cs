@@ -458,8 +458,7 @@ public class CPointPath : FContainer, FSingleTouchableInterface {
             _pathBlock = false;
 
 
-            bool good = AddPoint(point);
-            return good; 
+            return AddPoint(point);
         }
         return false;
     }

@@ -64,8 +64,8 @@ public class CScreenShotPage : CPage, FSingleTouchableInterface, IRevMobListener
         sprBackdrop.anchorY = 0.0f;
         // Scaling each axis separately stretches the backdrop to fill the screen exactly, so it
         // does not keep its aspect ratio.
-        sprBackdrop.scaleX = ((float)Futile.screen.width) / sprBackdrop.textureRect.width;
-        sprBackdrop.scaleY = ((float)Futile.screen.height) / sprBackdrop.textureRect.height;
+        sprBackdrop.scaleX = Futile.screen.width / sprBackdrop.textureRect.width;
+        sprBackdrop.scaleY = Futile.screen.height / sprBackdrop.textureRect.height;
         AddChild(sprBackdrop);
 
 

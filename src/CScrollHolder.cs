@@ -357,7 +357,7 @@ public class CScrollHolder : FContainer, FSingleTouchableInterface
     {
         // Touches at or below the arrow row (its top plus 10) are left for the arrow buttons and
         // dots.
-        if (touch.position.y < ((((FButton)_buttonSliderRight).y + ((FButton)_buttonSliderRight).anchorY * ((FButton)_buttonSliderRight).sprite.localRect.height) + 10f))
+        if (touch.position.y < ((_buttonSliderRight.y + _buttonSliderRight.anchorY * _buttonSliderRight.sprite.localRect.height) + 10f))
             return false;
         
         _oldTouchPosition = touch.position;

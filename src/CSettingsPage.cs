@@ -64,8 +64,8 @@ public class CSettingsPage : CPage
         sprBackground = new FSprite("imgMainMenuBackground");
         sprBackground.anchorX = 0.0f;
         sprBackground.anchorY = 0.0f;
-        sprBackground.scaleX = ((float)Futile.screen.width) / sprBackground.textureRect.width;
-        sprBackground.scaleY = ((float)Futile.screen.height) / sprBackground.textureRect.height;
+        sprBackground.scaleX = Futile.screen.width / sprBackground.textureRect.width;
+        sprBackground.scaleY = Futile.screen.height / sprBackground.textureRect.height;
         AddChild(sprBackground);
 
 
@@ -94,8 +94,8 @@ public class CSettingsPage : CPage
         labelModel.scale = 0.6f;
         // The label position scales with the screen. For example, on a 640x960 screen it sits at
         // (456, 150).
-        labelModel.x = (float)Futile.screen.width * 0.7125f;
-        labelModel.y = (float)Futile.screen.height * 0.15625f;
+        labelModel.x = Futile.screen.width * 0.7125f;
+        labelModel.y = Futile.screen.height * 0.15625f;
         AddChild(labelModel);
 
 

@@ -26,7 +26,7 @@ public class CTextfield : MonoBehaviour
 		
 		String temp = Playname;
 		// Input is limited to 15 characters.
-		Playname = GUI.TextField(new Rect( (int)((Screen.width / 2) -  150), ((Screen.height / 2) - 75) - 85, 300, 150), Playname, 15, textfieldGUIStyle);
+		Playname = GUI.TextField(new Rect( (Screen.width / 2) -  150, ((Screen.height / 2) - 75) - 85, 300, 150), Playname, 15, textfieldGUIStyle);
 		
 	    if(Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
             Playname = "Done";
@@ -43,6 +43,6 @@ public class CTextfield : MonoBehaviour
 			   test="Enter";
 		}
 		
-		GUI.Label	(new Rect( (int)((Screen.width / 2) -  150), ((Screen.height / 2) - 75) + 85, 300, 150), test, labelGUIStyle);
+		GUI.Label	(new Rect( (Screen.width / 2) -  150, ((Screen.height / 2) - 75) + 85, 300, 150), test, labelGUIStyle);
 	}
 }

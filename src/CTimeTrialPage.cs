@@ -56,8 +56,8 @@ public class CTimeTrialPage : CPage
         sprBackground.anchorY = 0.0f;
         // The scales are set per axis, so the backdrop fills the screen regardless of aspect
         // ratio.
-        sprBackground.scaleX = ((float)Futile.screen.width) / sprBackground.textureRect.width;
-        sprBackground.scaleY = ((float)Futile.screen.height) / sprBackground.textureRect.height;
+        sprBackground.scaleX = Futile.screen.width / sprBackground.textureRect.width;
+        sprBackground.scaleY = Futile.screen.height / sprBackground.textureRect.height;
         AddChild(sprBackground);
 
         return;

@@ -8,7 +8,7 @@ public class CTrophyPageInfoImpl : CTrophyPageInfo {
         : base(pageInfoHolder, pageInfoEffects) {
 
         // Tapping the panel slides it away, so this page closes itself.
-        _pageInfoHolder.SetEventHandler(new PageInfoHolderEventHandler(this.OnHolderEvent));
+        _pageInfoHolder.SetEventHandler(this.OnHolderEvent);
         _holder = new FContainer();
         _pageInfoHolder.GetHolder().AddChild(_holder);
     }
@@ -16,7 +16,7 @@ public class CTrophyPageInfoImpl : CTrophyPageInfo {
     ~CTrophyPageInfoImpl() {
         // This removes a new delegate instance; delegates on the same target and method compare
         // equal, so it matches the one added in the constructor.
-        _pageInfoHolder.RemoveEventHandler(new PageInfoHolderEventHandler(this.OnHolderEvent));
+        _pageInfoHolder.RemoveEventHandler(this.OnHolderEvent);
     }
 
     /// <summary>

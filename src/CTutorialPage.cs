@@ -55,8 +55,8 @@ public class CTutorialPage : CPage
         sprBackground = new FSprite("imgGameLevelBackground");
         sprBackground.anchorX = 0.0f;
         sprBackground.anchorY = 0.0f;
-        sprBackground.scaleX = ((float)Futile.screen.width) / sprBackground.textureRect.width;
-        sprBackground.scaleY = ((float)Futile.screen.height) / sprBackground.textureRect.height;
+        sprBackground.scaleX = Futile.screen.width / sprBackground.textureRect.width;
+        sprBackground.scaleY = Futile.screen.height / sprBackground.textureRect.height;
         AddChild(sprBackground);
 
 

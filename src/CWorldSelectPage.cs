@@ -160,8 +160,7 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		                spriteHonors.y = -80.0f;
 		                button.AddChild(spriteHonors);
 						
-						string honorStr = "markHonorsInGame";
-		                FSprite honor = new FSprite(honorStr);
+		                FSprite honor = new FSprite("markHonorsInGame");
 		                honor.x = 145.0f;
 		                honor.y = -75.0f;
 		                honor.color = button.Mark == MarkType.Honors ? Color.white : new Color(0.3f, 0.3f, 0.3f);
