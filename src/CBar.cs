@@ -432,16 +432,16 @@ public class CBar : FContainer
 			}
 
 			// Start
-			Vector2 offsetFrmten = (this._barTo - this._barFrom).normalized * 20;
-			Vector2 offsetFromwth = (this._barTo - this._barFrom).normalized * this._barWidth * 0.5f;
+			Vector2 offsetEndZone = (this._barTo - this._barFrom).normalized * 20;
+			Vector2 offsetHalfWidth = (this._barTo - this._barFrom).normalized * this._barWidth * 0.5f;
 
-			if (RMath.PointInBox(this._barFrom - offsetFromwth, this._barFrom + offsetFrmten, this._barWidth, new Vector2(x, y)))
+			if (RMath.PointInBox(this._barFrom - offsetHalfWidth, this._barFrom + offsetEndZone, this._barWidth, new Vector2(x, y)))
 			{
 				this._barFocus = BarFocusTypes.start;
 			}
 
 			// End
-			if (RMath.PointInBox(this._barTo + offsetFromwth, this._barTo - offsetFrmten, this._barWidth, new Vector2(x, y)))
+			if (RMath.PointInBox(this._barTo + offsetHalfWidth, this._barTo - offsetEndZone, this._barWidth, new Vector2(x, y)))
 			{
 				this._barFocus = BarFocusTypes.end;
 			}
@@ -749,20 +749,20 @@ public class CBar : FContainer
 			}
 
 			// BarType
-			int barType2 = Convert.ToInt32(line.Substring(0, i));
-			if (barType2 == 2)
+			int barTypeNumber = Convert.ToInt32(line.Substring(0, i));
+			if (barTypeNumber == 2)
 			{
 				barType = BarTypes.OneDir;
 			}
-			if (barType2 == 3)
+			if (barTypeNumber == 3)
 			{
 				barType = BarTypes.DobbelInvDir;
 			}
-			if (barType2 == 4)
+			if (barTypeNumber == 4)
 			{
 				barType = BarTypes.Key;
 			}
-			if (barType2 == 5)
+			if (barTypeNumber == 5)
 			{
 				barType = BarTypes.Lock;
 			}

@@ -11,7 +11,7 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// <summary>
   /// Offset in pixels for the grey copy drawn behind each title, giving a one-pixel drop shadow.
   /// </summary>
-  private readonly int lpx = 1;
+  private readonly int shadowOffset = 1;
   /// <summary>
   /// Horizontal distance of a bottom button's caption sprite from centre; larger than the 180 used
   /// for the button itself, so with the edge anchor the caption extends inward from x = 210 toward
@@ -61,8 +61,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// </summary>
   public override void SetPageInfoTrophy(string spriteName, Color color, string title, string name, string text) {
     FLabel trophy = new FLabel("DKCrayonCrumble", title);
-    trophy.y = -50 - lpx;
-    trophy.x = 0 + lpx;
+    trophy.y = -50 - shadowOffset;
+    trophy.x = 0 + shadowOffset;
     trophy.color = Color.grey;
     _holder.AddChild(trophy);
 
@@ -123,8 +123,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// </summary>
   public override void SetPageInfoTimeTrialSubmit(string text, string statusImg, bool cont) {
     FLabel fronttitle = new FLabel("DKCrayonCrumble", "Time Trial");
-    fronttitle.y = -50 - lpx;
-    fronttitle.x = 0 + lpx;
+    fronttitle.y = -50 - shadowOffset;
+    fronttitle.x = 0 + shadowOffset;
     fronttitle.scale = 2f;
     fronttitle.color = Color.grey;
     _holder.AddChild(fronttitle);
@@ -177,8 +177,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// </summary>
   public override void SetPageInfoTimeTrial(float timeTotal, bool record, string worldname, string playername) {
     FLabel fronttitle = new FLabel("DKCrayonCrumble", "Time Trial");
-    fronttitle.y = -50 - lpx;
-    fronttitle.x = 0 + lpx;
+    fronttitle.y = -50 - shadowOffset;
+    fronttitle.x = 0 + shadowOffset;
     fronttitle.scale = 2f;
     fronttitle.color = Color.grey;
     _holder.AddChild(fronttitle);
@@ -190,8 +190,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
     _holder.AddChild(fronttitle);
 
     FLabel trophy = new FLabel("DKCrayonCrumble", worldname + " completed!");
-    trophy.y = -90 - lpx;
-    trophy.x = 0 + lpx;
+    trophy.y = -90 - shadowOffset;
+    trophy.x = 0 + shadowOffset;
     trophy.anchorY = 1f;
     trophy.scale = 1.1f;
     trophy.color = Color.grey;
@@ -251,8 +251,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
 
     // The "Submit" caption, with its grey shadow, is drawn over the submit button at y = -300.
     FLabel trophyText = new FLabel("DKCrayonCrumble", "Submit");
-    trophyText.y = -300 - lpx;
-    trophyText.x = 0 + lpx;
+    trophyText.y = -300 - shadowOffset;
+    trophyText.x = 0 + shadowOffset;
     trophyText.scale = 1.3f;
     trophyText.color = Color.grey;
     _holder.AddChild(trophyText);
@@ -274,8 +274,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
 
   public override void SetPageInfoTimeTrialStart(string worldname) {
     FLabel label = new FLabel("DKCrayonCrumble", "Time Trial");
-    label.y = -70 - lpx;
-    label.x = 0 + lpx;
+    label.y = -70 - shadowOffset;
+    label.x = 0 + shadowOffset;
     label.scale = 2f;
     label.color = Color.grey;
     _holder.AddChild(label);
@@ -320,8 +320,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
   /// </summary>
   public override void SetPageInfoWorldEnd(int world, int level, bool gameCompleted, string title, string text1, string text2) {
     FLabel label = new FLabel("DKCrayonCrumble", title);
-    label.y = -50 - lpx;
-    label.x = 0 + lpx;
+    label.y = -50 - shadowOffset;
+    label.x = 0 + shadowOffset;
     label.color = Color.grey;
     label.scale = 1.5f;
     _holder.AddChild(label);
@@ -406,8 +406,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
 
   public override void SetPageInfoLevelEnd(int world, int level, bool honor, string title, string text) {
     FLabel trophy = new FLabel("DKCrayonCrumble", title);
-    trophy.y = -50 - lpx;
-    trophy.x = 0 + lpx;
+    trophy.y = -50 - shadowOffset;
+    trophy.x = 0 + shadowOffset;
     trophy.color = Color.grey;
     _holder.AddChild(trophy);
 
@@ -471,8 +471,8 @@ public class CInGamePageInfoImpl : CInGamePageInfo {
 
   public override void SetPageInfoTimeTrialInfo(string text) {
     FLabel label = new FLabel("DKCrayonCrumble", "Time Trial");
-    label.y = -70 - lpx;
-    label.x = 0 + lpx;
+    label.y = -70 - shadowOffset;
+    label.x = 0 + shadowOffset;
     label.scale = 2f;
     label.color = Color.grey;
     _holder.AddChild(label);

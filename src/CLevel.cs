@@ -28,16 +28,16 @@ public class CLevel : FContainer, FSingleTouchableInterface
     /// </summary>
     public int GetBarOkCount()
     {
-        int bayOkCount = 0;
+        int barOkCount = 0;
         for (int i = 0; i < GetChildCount(); i++)
         {
             CBar bar = (CBar)GetChildAt(i);
             if (bar.StatusOk())
             {
-                bayOkCount++;
+                barOkCount++;
             }
         }
-        return bayOkCount;
+        return barOkCount;
     }
     
     /// <summary>

@@ -40,32 +40,32 @@ public class CLineTestPage : CPage
         buttonBack.SignalRelease += HandleButtonBackRelease;
         AddChild(buttonBack);
 
-        FSprite line1 = new FSprite("imgAdFreeAdText")
+        FSprite spriteAdFreeText = new FSprite("imgAdFreeAdText")
         {
             x = Futile.screen.halfWidth,
             y = Futile.screen.halfHeight + 80,
         };
-        AddChild(line1);
+        AddChild(spriteAdFreeText);
 
-        FSprite line2 = new FSprite("imgArrow_white")
+        FSprite spriteArrow = new FSprite("imgArrow_white")
         {
             x = Futile.screen.halfWidth,
             y = Futile.screen.halfHeight - 60,
         };
-        AddChild(line2);
+        AddChild(spriteArrow);
 
-        FButton button1 = new FButton("buttonAdFreeIconGreen_normal", "buttonAdFreeIconGreen_normal",
+        FButton buttonBuy = new FButton("buttonAdFreeIconGreen_normal", "buttonAdFreeIconGreen_normal",
                 "ClickSound")
             {
                 x = Futile.screen.halfWidth + 10,
                 y = Futile.screen.halfHeight - 140,
             };
-        button1.SignalRelease += (button) =>
+        buttonBuy.SignalRelease += (button) =>
                 {
                     CMain.instance.GameManager.NotifyObservers(new CGameEvent (GameEventType.BillingBuy,
                         "sku_apple"));
                 };
-        AddChild(button1);
+        AddChild(buttonBuy);
     }
 
     protected void HandleUpdate()

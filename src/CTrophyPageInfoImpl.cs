@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CTrophyPageInfoImpl : CTrophyPageInfo {
     private readonly FContainer _holder;
-    private readonly int lpx = 1;
+    private readonly int shadowOffset = 1;
     
     public CTrophyPageInfoImpl(CPageInfoHolder pageInfoHolder, CPageInfoEffects pageInfoEffects)
         : base(pageInfoHolder, pageInfoEffects) {
@@ -32,8 +32,8 @@ public class CTrophyPageInfoImpl : CTrophyPageInfo {
 
     public override void SetTrophyPageInfo(string spriteName, Color color, string title, string text) {
         FLabel trophy = new FLabel("DKCrayonCrumble", title);
-        trophy.y = -50 - lpx;
-        trophy.x = 0 + lpx;
+        trophy.y = -50 - shadowOffset;
+        trophy.x = 0 + shadowOffset;
         trophy.color = Color.grey;
         _holder.AddChild(trophy);
 

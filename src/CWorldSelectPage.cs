@@ -428,28 +428,28 @@ public class CWorldSelectPage : CPage, FSingleTouchableInterface {
 		}
 		
 		// Only the current card and its two neighbours are visible, which limits what is drawn.
-		int cp = Mathf.RoundToInt(_currentProgress);
+		int currentWorld = Mathf.RoundToInt(_currentProgress);
 
-        var cpp = cp;
-        if (cp > 1)
+        var previousWorld = currentWorld;
+        if (currentWorld > 1)
         {
            
-            cpp = cp - 1;
+            previousWorld = currentWorld - 1;
             
 
         }
-        var cpn = cp;
-        if (cp < CGameState.MaxWorlds)
+        var nextWorld = currentWorld;
+        if (currentWorld < CGameState.MaxWorlds)
         {
            
-            cpn = cp + 1;
+            nextWorld = currentWorld + 1;
             
 
         }
 
         for (int i = 0; i < _holderMarkButtonWorlds.GetChildCount(); i++)
         {
-            _holderMarkButtonWorlds.GetChildAt(i).isVisible = i + 1 == cp || i + 1 == cpp || i + 1 == cpn;
+            _holderMarkButtonWorlds.GetChildAt(i).isVisible = i + 1 == currentWorld || i + 1 == previousWorld || i + 1 == nextWorld;
         }
 
 		// Dot and arrow refresh runs only when the rounded world changes.
