@@ -138,10 +138,9 @@ public class CTutorialPage : CPage
         switch (world) {
             case 1:
                 if (slide == 0) {
-                    // The three booleans after the text appear to control the previous, next and
-                    // play controls; slide 0 has no previous and only the last slide offers play.
-                    // The two ints are offsets and the final flag is a per-slide option, as taken
-                    // by SetTutorialPageInfo.
+                    // The three booleans after the text show the previous, next and play buttons;
+                    // slide 0 has no previous and only the last slide offers play. The two ints
+                    // offset the picture and the last flag shows the blinking portal.
                     pageInfo.SetTutorialPageInfo("imgTutorialSlide1-1", "Draw a line through the walls of a shape\nto solve the puzzle", false, true, false, 0, 0, false);
                 } else if (slide == 1) {
                     pageInfo.SetTutorialPageInfo("imgTutorialSlide1-2", "The line may only cross the walls once", true, true, false, 0, 0, false);
@@ -171,8 +170,7 @@ public class CTutorialPage : CPage
                 break;
             case 6:
                 if (slide == 0) {
-                    // This is the only slide with nonzero offsets in both ints, and the only one
-                    // with the last flag set.
+                    // The only slide that shows the blinking portal.
                     pageInfo.SetTutorialPageInfo("imgTutorialSlide6-1", "Drawing into a room with a portal\nwill activate the other portal", false, true, false, -30, 18, true);
                 } else if (slide == 1) {
                     pageInfo.SetTutorialPageInfo("imgTutorialSlide6-2", "You must now draw a new line\nfrom the activated portal", true, false, true, 0, 18, false);

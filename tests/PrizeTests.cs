@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>Job 11: trophies awarded by the rules of CPrizesPage.PrizesText, and the trophies page.</summary>
+/// <summary>Trophies awarded by the rules of CPrizesPage.PrizesText, and the trophies page.</summary>
 public class PrizeTests
 {
 	[Fact]

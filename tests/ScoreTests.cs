@@ -6,7 +6,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10 and the online scores: CRest against the score server, local tables, the purchase key.</summary>
+/// <summary>High scores, local and online: CRest against the score server, local tables, the purchase key.</summary>
 public class ScoreTests
 {
 	[Fact]

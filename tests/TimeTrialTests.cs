@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9, the time trial, and the name entry of its end panel (issue 7).</summary>
+/// <summary>The time trial, and the name entry of its end panel.</summary>
 public class TimeTrialTests
 {
 	[Fact]
